@@ -2,6 +2,10 @@ namespace DorsaNia
 {
     public sealed partial class ThisAddIn
     {
+        internal Microsoft.Office.Tools.CustomTaskPaneCollection CustomTaskPanes;
+        private object missing;
+        internal Microsoft.Office.Interop.PowerPoint.Application Application;
+
         [System.Diagnostics.DebuggerNonUserCode]
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public ThisAddIn(Microsoft.Office.Tools.Factory factory, System.IServiceProvider serviceProvider) :
@@ -143,5 +147,11 @@ namespace DorsaNia
             CustomTaskPanes.Dispose();
             base.OnShutdown();
         }
+    }
+
+    internal static class Globals
+    {
+        internal static Microsoft.Office.Tools.Factory Factory { get; set; }
+        internal static ThisAddIn ThisAddIn { get; set; }
     }
 }

@@ -5,8 +5,8 @@ using Office = Microsoft.Office.Core;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using AddinRibbon;
 using SimpleJSON;
-using Microsoft.Office.Tools.Ribbon;
 using System.IO;
+using System.IO.Compression;
 using System.Diagnostics;
 using Microsoft.Office.Tools;
 using System.Runtime.InteropServices;
@@ -24,6 +24,8 @@ namespace DorsaNia
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class ThisAddIn : AddInBase, IAlvavexPdfBrewerAddIn, IPowerPointAddIn
     {
+        private CultureInfo Culture;
+        private Ribbon Ribbon;
 
         private void InternalStartup()
         {

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text.RegularExpressions;
+using AddinRibbon;
+using DorsaNia;
+using Example;
+using Xunit;
+using Office = Microsoft.Office.Core;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+
+namespace Tests
+{
+    public class AddInTests : IDisposable
+    {
+        private const string P = "xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"";
+        private static readonly string Slide = $"<p:sld {P}/>";
+
+        private readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly PowerPoint.Application Application = new PowerPoint.Application();
+        private string Deck => Folder + ".pptx";
+        private string RibbonXml;
+
+        public AddInTests() => Directory.CreateDirectory(Folder);
+
+        public void Dispose()
+        {
+            File.Delete(Deck);
+            Directory.Delete(Folder, true);
+        }
+
+        /// <summary>Writes a deck of the given parts (name, then XML), opens it and loads the add-in as the example does</summary>
+        private ThisAddIn Open(params string[] Parts)
+        {
+            using (ZipArchive Zip = ZipFile.Open(Deck, ZipArchiveMode.Create))
+            {
+                for (int i = 0; i < Parts.Length; i += 2)
+                {
+                    using (var Writer = new StreamWriter(Zip.CreateEntry(Parts[i]).Open()))
+                        Writer.Write(Parts[i + 1]);
+                }
+            }
+            Application.Presentations.Open(Deck);
+            return Program.Load(Application, out RibbonXml);
+        }
+
+        [Fact]
+        public void LoadGivesTheRibbonAndShutdownCleansUp()
+        {
+            QuickLogger.LogStart(Path.GetFileName(Folder) + ".log.txt");
+            string OfficeAddinTemp = Path.Combine(Path.GetTempPath(), "AlvavexPdfBrewer", "OfficeAddin");
+            Directory.CreateDirectory(OfficeAddinTemp);
+
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide);
+            Assert.Contains("<tab id=\"AlvavexTab\"", RibbonXml);
+            AddIn.Unload();
+
+            Assert.False(Directory.Exists(OfficeAddinTemp));
+            string Log = File.ReadAllText(Path.Combine(Path.GetTempPath(), "AlvavexPdfBrewer", "Logs", Path.GetFileName(Folder) + ".log.txt"));
+            Assert.Matches(@"\d\d:\d\d:\d\d\.\d{3} INFO PowerPoint AddIn loaded", Log);
+            Assert.Contains("INFO PowerPoint AddIn unloaded", Log);
+        }
+
+        [Fact]
+        public void GetPDFWritesAPageASlide()
+        {
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide, "ppt/slides/slide2.xml", Slide);
+
+            string Pdf = AddIn.GetPDF(Folder, false);
+
+            Assert.Equal(Path.Combine(Folder, Path.GetFileName(Folder) + "_pdf.pdf"), Pdf);
+            Assert.Equal(2, Regex.Matches(File.ReadAllText(Pdf), @"/Type /Page\b").Count);
+        }
+
+        [Fact]
+        public void GetHybridSourceCopiesAnUnsavedDeck()
+        {
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide);
+            Assert.Equal(Deck, AddIn.GetHybridSource(Folder));
+
+            Application.ActivePresentation.Saved = Office.MsoTriState.msoFalse;
+            string Copy = AddIn.GetHybridSource(Folder);
+
+            Assert.Equal(Path.Combine(Folder, Path.GetFileName(Deck)), Copy);
+            Assert.Equal(File.ReadAllBytes(Deck), File.ReadAllBytes(Copy));
+        }
+
+        [Fact]
+        public void OnlyALVAVEXAddinCountsTheLoadedOnes()
+        {
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide);
+            Assert.True(AddIn.OnlyALVAVEXAddin());
+
+            PowerPoint.AddIn Other = Application.AddIns.Add("Alvavex Tools.ppam");
+            Assert.True(AddIn.OnlyALVAVEXAddin());
+            Other.Loaded = Office.MsoTriState.msoTrue;
+            Assert.False(AddIn.OnlyALVAVEXAddin());
+        }
+
+        [Fact]
+        public void IsProtectedViewOnceADeckOpensThere()
+        {
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide);
+            Assert.False(AddIn.IsProtectedView());
+
+            Application.ProtectedViewWindows.Open(Deck);
+            Assert.True(AddIn.IsProtectedView());
+        }
+
+        [Fact]
+        public void WordOnlyCallsAreRefused()
+        {
+            ThisAddIn AddIn = Open("ppt/slides/slide1.xml", Slide);
+
+            Assert.Throws<NotSupportedException>(() => AddIn.AddFormField(new FormField()));
+            Assert.Throws<NotSupportedException>(() => AddIn.AddCustomInfo(new SimpleJSON.JSONObject()));
+            Assert.Throws<NotSupportedException>(() => AddIn.FormFieldsInfo());
+            Assert.Throws<NotSupportedException>(() => AddIn.CheckUACompliance(null, Node => { }, () => { }));
+        }
+    }
+}

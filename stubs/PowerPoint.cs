@@ -32,6 +32,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         ppEffectWipeRight, ppEffectWipeUp, ppEffectFlyFromLeft, ppEffectFlyFromTop, ppEffectFlyThroughIn,
         ppEffectFlyThroughOut, ppEffectGlitterDiamondRight, ppEffectGlitterHexagonRight,
         ppEffectGlitterDiamondDown, ppEffectGlitterHexagonDown,
+        ppEffectOther = -1, // the stand-in's value for any effect that it does not map
     }
 
     public class Application : IServiceProvider
@@ -117,6 +118,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class Presentation
     {
+        internal static readonly XNamespace P = "http://schemas.openxmlformats.org/presentationml/2006/main";
         private static readonly Regex SlidePart = new Regex(@"^ppt/slides/slide(\d+)\.xml$");
 
         public Presentation(string FileName)
@@ -124,10 +126,21 @@ namespace Microsoft.Office.Interop.PowerPoint
             FullName = Path.GetFullPath(FileName);
             using (ZipArchive package = ZipFile.OpenRead(FullName))
             {
-                Slides = package.Entries.Select(entry => SlidePart.Match(entry.FullName)).Where(match => match.Success)
-                    .OrderBy(match => int.Parse(match.Groups[1].Value))
-                    .Select((match, index) => new Slide(index + 1)).ToList();
+                Slides = package.Entries.Select(entry => new { entry, match = SlidePart.Match(entry.FullName) }).Where(part => part.match.Success)
+                    .OrderBy(part => int.Parse(part.match.Groups[1].Value))
+                    .Select((part, index) => new Slide(index + 1, Load(part.entry))).ToList();
+
+                ZipArchiveEntry presProps = package.GetEntry("ppt/presProps.xml");
+                XAttribute start = presProps == null ? null : Load(presProps).Root.Element(P + "showPr")?.Element(P + "sldRg")?.Attribute("st");
+                if (start != null)
+                    SlideShowSettings.StartingSlide = (int)start;
             }
+        }
+
+        private static XDocument Load(ZipArchiveEntry part)
+        {
+            using (Stream stream = part.Open())
+                return XDocument.Load(stream);
         }
 
         public string FullName { get; }
@@ -172,21 +185,69 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class SlideShowSettings
     {
-        public int StartingSlide { get; } = 1;
+        public int StartingSlide { get; set; } = 1;
     }
 
     public class Slide
     {
-        internal Slide(int slideIndex) { SlideIndex = slideIndex; }
+        internal Slide(int slideIndex, XDocument xml)
+        {
+            SlideIndex = slideIndex;
+            SlideShowTransition = new SlideShowTransition(xml.Descendants(Presentation.P + "transition").FirstOrDefault());
+        }
 
         public int SlideIndex { get; }
-        public SlideShowTransition SlideShowTransition { get; } = new SlideShowTransition();
+        public SlideShowTransition SlideShowTransition { get; }
         public List<Shape> Shapes { get; } = new List<Shape>();
         public TimeLine TimeLine { get; } = new TimeLine();
     }
 
+    /// <summary>A slide's transition, read from its first p:transition</summary>
     public class SlideShowTransition
     {
+        private static readonly XNamespace P14 = "http://schemas.microsoft.com/office/powerpoint/2010/main";
+        private static readonly Dictionary<string, float> Speeds = new Dictionary<string, float> { ["fast"] = 0.5f, ["med"] = 0.75f, ["slow"] = 1f };
+
+        // The attributes that tell an effect's variant, each with the schema's default
+        private static readonly Dictionary<string, string> Variants = new Dictionary<string, string>
+        {
+            ["cover"] = "dir l", ["pull"] = "dir l", ["push"] = "dir l", ["wipe"] = "dir l", ["blinds"] = "dir horz",
+            ["split"] = "orient horz dir out", ["zoom"] = "dir out", ["flythrough"] = "dir in", ["glitter"] = "pattern diamond dir l",
+        };
+
+        private static readonly Dictionary<string, PpEntryEffect> Effects = new[]
+        {
+            "dissolve:Dissolve", "fade:FadeSmoothly", "cover d:CoverDown", "cover r:CoverRight", "pull d:UncoverDown", "pull r:UncoverRight",
+            "blinds horz:BlindsHorizontal", "blinds vert:BlindsVertical", "split horz in:SplitHorizontalIn", "split horz out:SplitHorizontalOut",
+            "split vert in:SplitVerticalIn", "split vert out:SplitVerticalOut", "zoom in:BoxIn", "zoom out:BoxOut", "push d:PanDown",
+            "push r:PanRight", "wipe d:WipeDown", "wipe l:WipeLeft", "wipe r:WipeRight", "wipe u:WipeUp", "flythrough in:FlyThroughIn",
+            "flythrough out:FlyThroughOut", "glitter diamond r:GlitterDiamondRight", "glitter hexagon r:GlitterHexagonRight",
+            "glitter diamond d:GlitterDiamondDown", "glitter hexagon d:GlitterHexagonDown",
+        }.Select(row => row.Split(':')).ToDictionary(row => row[0], row => (PpEntryEffect)Enum.Parse(typeof(PpEntryEffect), "ppEffect" + row[1]));
+
+        internal SlideShowTransition(XElement transition)
+        {
+            if (transition == null)
+                return;
+
+            XAttribute advanceTime = transition.Attribute("advTm"), duration = transition.Attribute(P14 + "dur");
+            AdvanceOnTime = advanceTime != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+            AdvanceTime = ((int?)advanceTime ?? 0) / 1000f;
+            Duration = duration != null ? (int)duration / 1000f : Speeds[(string)transition.Attribute("spd") ?? "fast"];
+
+            XElement effect = transition.Elements().FirstOrDefault(element => element.Name.LocalName != "sndAc" && element.Name.LocalName != "extLst");
+            if (effect == null)
+                return;
+            string key = effect.Name.LocalName;
+            if (Variants.TryGetValue(key, out string variant))
+            {
+                string[] defaults = variant.Split(' ');
+                for (int i = 0; i < defaults.Length; i += 2)
+                    key += " " + ((string)effect.Attribute(defaults[i]) ?? defaults[i + 1]);
+            }
+            EntryEffect = Effects.TryGetValue(key, out PpEntryEffect entryEffect) ? entryEffect : PpEntryEffect.ppEffectOther;
+        }
+
         public MsoTriState AdvanceOnTime { get; } = MsoTriState.msoFalse;
         public float AdvanceTime { get; }
         public float Duration { get; }

@@ -32,6 +32,7 @@ namespace Tests
         /// <summary>Writes a deck of the given parts (name, then XML), opens it and loads the add-in as the example does</summary>
         private ThisAddIn Open(params string[] Parts)
         {
+            File.Delete(Deck);
             using (ZipArchive Zip = ZipFile.Open(Deck, ZipArchiveMode.Create))
             {
                 for (int i = 0; i < Parts.Length; i += 2)
@@ -116,6 +117,30 @@ namespace Tests
             Assert.Throws<NotSupportedException>(() => AddIn.AddCustomInfo(new SimpleJSON.JSONObject()));
             Assert.Throws<NotSupportedException>(() => AddIn.FormFieldsInfo());
             Assert.Throws<NotSupportedException>(() => AddIn.CheckUACompliance(null, Node => { }, () => { }));
+        }
+
+        [Fact]
+        public void GetTransitionsGivesEachSlidesTransition()
+        {
+            string Mc = "xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\"";
+            string P14 = "xmlns:p14=\"http://schemas.microsoft.com/office/powerpoint/2010/main\"";
+            ThisAddIn AddIn = Open(
+                "ppt/slides/slide1.xml", $"<p:sld {P}><p:transition spd=\"slow\" advTm=\"3000\"><p:wipe dir=\"u\"/></p:transition></p:sld>",
+                "ppt/slides/slide2.xml", Slide,
+                "ppt/slides/slide3.xml", $"<p:sld {P} {Mc} {P14}><mc:AlternateContent><mc:Choice Requires=\"p14\"><p:transition p14:dur=\"1200\">" +
+                    "<p14:vortex/></p:transition></mc:Choice><mc:Fallback><p:transition><p:fade/></p:transition></mc:Fallback></mc:AlternateContent></p:sld>",
+                "ppt/slides/slide4.xml", $"<p:sld {P}><p:transition><p:split dir=\"in\"/></p:transition></p:sld>");
+
+            Assert.Equal("[{\"PageIndex\":0,\"Duration\":3.0,\"D\":1.0,\"S\":\"Wipe\",\"Di\":90},{\"PageIndex\":1,\"D\":0.0,\"S\":\"R\"}," +
+                "{\"PageIndex\":2,\"D\":1.2},{\"PageIndex\":3,\"D\":0.5,\"S\":\"Split\",\"Dm\":\"H\",\"M\":\"I\"}]", AddIn.GetTransitions());
+        }
+
+        [Fact]
+        public void GetStartingPageFollowsTheSlideRange()
+        {
+            Assert.Equal("2", Open("ppt/slides/slide1.xml", Slide,
+                "ppt/presProps.xml", $"<p:presentationPr {P}><p:showPr><p:sldRg st=\"3\" end=\"4\"/></p:showPr></p:presentationPr>").GetStartingPage());
+            Assert.Equal("0", Open("ppt/slides/slide1.xml", Slide).GetStartingPage());
         }
     }
 }

@@ -486,20 +486,20 @@ namespace DorsaNia
                 {
                     foreach (System.IO.Compression.ZipArchiveEntry thisEntry in archive.Entries)
                     {
-                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), "ppt\\media"))
+                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), Path.Combine("ppt", "media")))
                         {
                             if (String.Equals(Path.GetExtension(thisEntry.Name), ".png") ||
                                 String.Equals(Path.GetExtension(thisEntry.Name), ".mp4"))
                                 thisEntry.ExtractToFile(Path.Combine(TempPath, thisEntry.Name), true);
                         }
 
-                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), "ppt\\slides") &&
+                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), Path.Combine("ppt", "slides")) &&
                             String.Equals(Path.GetExtension(thisEntry.Name), ".xml"))
                         {
                             thisEntry.ExtractToFile(Path.Combine(TempPath, thisEntry.Name), true);
                         }
 
-                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), "ppt\\slides\\_rels") &&
+                        if (String.Equals(Path.GetDirectoryName(thisEntry.FullName), Path.Combine("ppt", "slides", "_rels")) &&
                             String.Equals(Path.GetExtension(thisEntry.Name), ".rels"))
                         {
                             thisEntry.ExtractToFile(Path.Combine(TempPath, thisEntry.Name), true);

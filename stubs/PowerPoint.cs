@@ -119,6 +119,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public class Presentation
     {
         internal static readonly XNamespace P = "http://schemas.openxmlformats.org/presentationml/2006/main";
+        internal static readonly XNamespace P14 = "http://schemas.microsoft.com/office/powerpoint/2010/main";
         private static readonly Regex SlidePart = new Regex(@"^ppt/slides/slide(\d+)\.xml$");
 
         public Presentation(string FileName)
@@ -194,18 +195,21 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             SlideIndex = slideIndex;
             SlideShowTransition = new SlideShowTransition(xml.Descendants(Presentation.P + "transition").FirstOrDefault());
+            Shapes = xml.Descendants(Presentation.P + "spTree").Elements()
+                .Where(element => element.Name != Presentation.P + "nvGrpSpPr" && element.Descendants(Presentation.P + "cNvPr").Any())
+                .Select(element => new Shape(element)).ToList();
+            TimeLine = new TimeLine(xml.Descendants(Presentation.P + "cTn").FirstOrDefault(node => (string)node.Attribute("nodeType") == "mainSeq"));
         }
 
         public int SlideIndex { get; }
         public SlideShowTransition SlideShowTransition { get; }
-        public List<Shape> Shapes { get; } = new List<Shape>();
-        public TimeLine TimeLine { get; } = new TimeLine();
+        public List<Shape> Shapes { get; }
+        public TimeLine TimeLine { get; }
     }
 
     /// <summary>A slide's transition, read from its first p:transition</summary>
     public class SlideShowTransition
     {
-        private static readonly XNamespace P14 = "http://schemas.microsoft.com/office/powerpoint/2010/main";
         private static readonly Dictionary<string, float> Speeds = new Dictionary<string, float> { ["fast"] = 0.5f, ["med"] = 0.75f, ["slow"] = 1f };
 
         // The attributes that tell an effect's variant, each with the schema's default
@@ -230,7 +234,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             if (transition == null)
                 return;
 
-            XAttribute advanceTime = transition.Attribute("advTm"), duration = transition.Attribute(P14 + "dur");
+            XAttribute advanceTime = transition.Attribute("advTm"), duration = transition.Attribute(Presentation.P14 + "dur");
             AdvanceOnTime = advanceTime != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
             AdvanceTime = ((int?)advanceTime ?? 0) / 1000f;
             Duration = duration != null ? (int)duration / 1000f : Speeds[(string)transition.Attribute("spd") ?? "fast"];
@@ -254,8 +258,37 @@ namespace Microsoft.Office.Interop.PowerPoint
         public PpEntryEffect EntryEffect { get; } = PpEntryEffect.ppEffectNone;
     }
 
+    /// <summary>A shape of the slide's p:spTree; a p:pic with a video or audio file is media</summary>
     public class Shape
     {
+        private static readonly XNamespace A = "http://schemas.openxmlformats.org/drawingml/2006/main";
+        private static readonly XNamespace R = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
+        internal Shape(XElement element)
+        {
+            XElement properties = element.Descendants(Presentation.P + "cNvPr").First();
+            Name = (string)properties.Attribute("name");
+            Id = (string)properties.Attribute("id");
+
+            XElement transform = element.Descendants().FirstOrDefault(node => node.Name.LocalName == "xfrm");
+            Left = Points(transform?.Element(A + "off"), "x");
+            Top = Points(transform?.Element(A + "off"), "y");
+            Width = Points(transform?.Element(A + "ext"), "cx");
+            Height = Points(transform?.Element(A + "ext"), "cy");
+
+            XElement media = element.Element(Presentation.P + "nvPicPr")?.Element(Presentation.P + "nvPr");
+            Type = element.Name == Presentation.P + "pic" ? MsoShapeType.msoPicture : MsoShapeType.msoAutoShape;
+            if (media?.Element(A + "videoFile") != null || media?.Element(A + "audioFile") != null)
+            {
+                Type = MsoShapeType.msoMedia;
+                MediaType = media.Element(A + "videoFile") != null ? PpMediaType.ppMediaTypeMovie : PpMediaType.ppMediaTypeSound;
+                MediaFormat = new MediaFormat(media.Descendants(Presentation.P14 + "media").Any(node => node.Attribute(R + "embed") != null));
+            }
+        }
+
+        private static float Points(XElement element, string name) => ((long?)element?.Attribute(name) ?? 0) / 12700f;
+
+        internal string Id { get; }
         public string Name { get; }
         public MsoShapeType Type { get; }
         public PpMediaType MediaType { get; }
@@ -268,26 +301,53 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class MediaFormat
     {
+        internal MediaFormat(bool isEmbedded) { IsEmbedded = isEmbedded; }
+
+        /// <summary>True where the movie is inside the package, false where it is only linked</summary>
         public bool IsEmbedded { get; }
     }
 
     public class TimeLine
     {
-        public Sequence MainSequence { get; } = new Sequence();
+        internal TimeLine(XElement mainSequence) { MainSequence = new Sequence(mainSequence); }
+
+        public Sequence MainSequence { get; }
     }
 
     public class Sequence
     {
-        public Effect FindFirstAnimationFor(Shape Shape) => null;
+        private static readonly Dictionary<string, MsoAnimTriggerType> Triggers = new Dictionary<string, MsoAnimTriggerType>
+        {
+            ["clickEffect"] = MsoAnimTriggerType.msoAnimTriggerOnPageClick,
+            ["withEffect"] = MsoAnimTriggerType.msoAnimTriggerWithPrevious,
+            ["afterEffect"] = MsoAnimTriggerType.msoAnimTriggerAfterPrevious,
+        };
+
+        private readonly XElement Node;
+
+        internal Sequence(XElement node) { Node = node; }
+
+        /// <summary>The first effect of the sequence that targets the shape, or null</summary>
+        public Effect FindFirstAnimationFor(Shape Shape)
+        {
+            XElement effect = Node?.Descendants(Presentation.P + "cTn").FirstOrDefault(node =>
+                Triggers.ContainsKey((string)node.Attribute("nodeType") ?? "") &&
+                node.Descendants(Presentation.P + "spTgt").Any(target => (string)target.Attribute("spid") == Shape.Id));
+            return effect == null ? null : new Effect(new Timing(Triggers[(string)effect.Attribute("nodeType")]));
+        }
     }
 
     public class Effect
     {
+        internal Effect(Timing timing) { Timing = timing; }
+
         public Timing Timing { get; }
     }
 
     public class Timing
     {
+        internal Timing(MsoAnimTriggerType triggerType) { TriggerType = triggerType; }
+
         public MsoAnimTriggerType TriggerType { get; }
     }
 }

@@ -142,5 +142,32 @@ namespace Tests
                 "ppt/presProps.xml", $"<p:presentationPr {P}><p:showPr><p:sldRg st=\"3\" end=\"4\"/></p:showPr></p:presentationPr>").GetStartingPage());
             Assert.Equal("0", Open("ppt/slides/slide1.xml", Slide).GetStartingPage());
         }
+
+        [Fact]
+        public void GetRichMediaGivesEachEmbeddedMovieWithItsPoster()
+        {
+            string Ns = $"{P} xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" xmlns:p14=\"http://schemas.microsoft.com/office/powerpoint/2010/main\"";
+            string Embedded = "<a:videoFile r:link=\"rId1\"/><p:extLst><p:ext><p14:media r:embed=\"rId2\"/></p:ext></p:extLst>";
+            Func<int, string, string> Movie = (Id, NvPr) => $"<p:pic><p:nvPicPr><p:cNvPr id=\"{Id}\" name=\"Movie {Id}\"/><p:cNvPicPr/><p:nvPr>{NvPr}</p:nvPr></p:nvPicPr>" +
+                "<p:blipFill><a:blip r:embed=\"rId3\"/></p:blipFill><p:spPr><a:xfrm><a:off x=\"12700\" y=\"25400\"/><a:ext cx=\"127000\" cy=\"63500\"/></a:xfrm></p:spPr></p:pic>";
+            Func<string, int, string, string> MediaSlide = (Shapes, Id, Trigger) => $"<p:sld {Ns}><p:cSld><p:spTree><p:nvGrpSpPr><p:cNvPr id=\"1\" name=\"\"/></p:nvGrpSpPr>{Shapes}</p:spTree></p:cSld>" +
+                $"<p:timing><p:tnLst><p:par><p:cTn nodeType=\"tmRoot\"><p:childTnLst><p:seq><p:cTn nodeType=\"mainSeq\"><p:childTnLst><p:par><p:cTn nodeType=\"{Trigger}\">" +
+                $"<p:childTnLst><p:cmd><p:cBhvr><p:tgtEl><p:spTgt spid=\"{Id}\"/></p:tgtEl></p:cBhvr></p:cmd></p:childTnLst></p:cTn></p:par></p:childTnLst></p:cTn></p:seq></p:childTnLst></p:cTn></p:par></p:tnLst></p:timing></p:sld>";
+            Func<string, string> Poster = Image => $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId3\" Target=\"../media/{Image}\"/></Relationships>";
+            Func<int, string, string, string> Entry = (Page, Image, Trigger) => $"{{\"PageIndex\":{Page},\"Filename\":\"{Folder}/media{Page + 1}.mp4\",\"ThumbnailPath\":\"{Folder}/{Image}\"," +
+                $"\"Position\":\"1pt;2pt\",\"Width\":\"10pt\",\"Height\":\"5pt\",{Trigger}}}";
+
+            ThisAddIn AddIn = Open(
+                "ppt/slides/slide1.xml", MediaSlide(Movie(4, Embedded) + Movie(5, "<a:videoFile r:link=\"rId1\"/>"), 4, "afterEffect"),
+                "ppt/slides/_rels/slide1.xml.rels", Poster("image1.png"),
+                "ppt/slides/slide2.xml", MediaSlide(Movie(6, Embedded), 6, "clickEffect"),
+                "ppt/slides/_rels/slide2.xml.rels", Poster("image2.png"),
+                "ppt/media/media1.mp4", "movie", "ppt/media/image1.png", "poster", "ppt/media/media2.mp4", "movie", "ppt/media/image2.png", "poster");
+
+            Assert.Equal($"[{Entry(0, "image1.png", "\"ActivationCondition\":\"PV\",\"DeactivationCondition\":\"PI\"")}," +
+                $"{Entry(1, "image2.png", "\"ActivationCondition\":\"XA\",\"DeactivationCondition\":\"XD\"")}]", AddIn.GetRichMedia(Folder));
+            Assert.True(File.Exists(Path.Combine(Folder, "media1.mp4")) && File.Exists(Path.Combine(Folder, "image1.png")));
+            Assert.Equal("", Open("ppt/slides/slide1.xml", Slide).GetRichMedia(Folder));
+        }
     }
 }

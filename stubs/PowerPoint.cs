@@ -271,17 +271,19 @@ namespace Microsoft.Office.Interop.PowerPoint
             Id = (string)properties.Attribute("id");
 
             XElement transform = element.Descendants().FirstOrDefault(node => node.Name.LocalName == "xfrm");
-            Left = Points(transform?.Element(A + "off"), "x");
-            Top = Points(transform?.Element(A + "off"), "y");
-            Width = Points(transform?.Element(A + "ext"), "cx");
-            Height = Points(transform?.Element(A + "ext"), "cy");
+            XElement offset = transform?.Element(A + "off"), extent = transform?.Element(A + "ext");
+            Left = Points(offset, "x");
+            Top = Points(offset, "y");
+            Width = Points(extent, "cx");
+            Height = Points(extent, "cy");
 
             XElement media = element.Element(Presentation.P + "nvPicPr")?.Element(Presentation.P + "nvPr");
+            XElement video = media?.Element(A + "videoFile");
             Type = element.Name == Presentation.P + "pic" ? MsoShapeType.msoPicture : MsoShapeType.msoAutoShape;
-            if (media?.Element(A + "videoFile") != null || media?.Element(A + "audioFile") != null)
+            if (video != null || media?.Element(A + "audioFile") != null)
             {
                 Type = MsoShapeType.msoMedia;
-                MediaType = media.Element(A + "videoFile") != null ? PpMediaType.ppMediaTypeMovie : PpMediaType.ppMediaTypeSound;
+                MediaType = video != null ? PpMediaType.ppMediaTypeMovie : PpMediaType.ppMediaTypeSound;
                 MediaFormat = new MediaFormat(media.Descendants(Presentation.P14 + "media").Any(node => node.Attribute(R + "embed") != null));
             }
         }

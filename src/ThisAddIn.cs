@@ -405,9 +405,9 @@ namespace DorsaNia
             return LoopThroughRichMedia(TempPath);
         }
 
-        private string GetRightThumbFilename(string TempPath, int nSlide, string videoName)
+        private string GetRightThumbFilename(string TempPath, int nSlide, string videoName, string embedPath = "")
         {
-            // read rels file and obtain the name of the thumnbnail for the videoName
+            // read rels file and obtain the name of the thumnbnail for the videoName (or, with embedPath, of its embedded media)
             // slideN.xml.rels
             // open the file for videoName
             // get attribute for "p:link" -> ["r:embed"]
@@ -426,7 +426,7 @@ namespace DorsaNia
             XPathNavigator nav = doc.CreateNavigator();
             nav.MoveToRoot();
 
-            XPathNodeIterator iter = nav.Select("//blipFill[../nvPicPr/cNvPr/@name=" + ToXPathLiteral(videoName) + "]");
+            XPathNodeIterator iter = nav.Select("//blipFill[../nvPicPr/cNvPr/@name=" + ToXPathLiteral(videoName) + "]" + embedPath);
             foreach (XPathNavigator child in iter)
             {
                 child.MoveToFirstChild();
@@ -519,7 +519,6 @@ namespace DorsaNia
         {
             JSONArray jsonMediaObjects = new JSONArray();
 
-            Dictionary<String, Int32> mediaNames = new Dictionary<String, Int32>();
             List<string> thumbList = new List<string>();
             // now we associate each MP4 video that is embedded to the correct image
             foreach (PowerPoint.Slide slide in Application.ActivePresentation.Slides)
@@ -536,18 +535,8 @@ namespace DorsaNia
                             {
                                 jsonObj.Add("PageIndex", slide.SlideIndex-1);
 
-                                // keep ovelrap names of embed videos
-                                string name;
-                                int nEmbed;
-                                if (mediaNames.TryGetValue(shape.Name, out nEmbed))
-                                {
-                                    name = $"media{nEmbed.ToString()}.mp4";
-                                }
-                                else
-                                {
-                                    mediaNames[shape.Name] = mediaNames.Count+1;
-                                    name = "media" + mediaNames.Count + ".mp4";
-                                }
+                                // the package names the video file in the slide's rels, as it does the poster
+                                string name = GetRightThumbFilename(TempPath, slide.SlideIndex, shape.Name, "/../nvPicPr/nvPr/extLst/ext[*/@embed]");
                                 // get filename of embedded content in this shape
                                 var path = System.IO.Path.Combine(TempPath, name);
                                 path = Regex.Replace(path, @"\\", @"\\");

@@ -153,15 +153,16 @@ namespace Tests
             Func<string, int, string, string> MediaSlide = (Shapes, Id, Trigger) => $"<p:sld {Ns}><p:cSld><p:spTree><p:nvGrpSpPr><p:cNvPr id=\"1\" name=\"\"/></p:nvGrpSpPr>{Shapes}</p:spTree></p:cSld>" +
                 $"<p:timing><p:tnLst><p:par><p:cTn nodeType=\"tmRoot\"><p:childTnLst><p:seq><p:cTn nodeType=\"mainSeq\"><p:childTnLst><p:par><p:cTn nodeType=\"{Trigger}\">" +
                 $"<p:childTnLst><p:cmd><p:cBhvr><p:tgtEl><p:spTgt spid=\"{Id}\"/></p:tgtEl></p:cBhvr></p:cmd></p:childTnLst></p:cTn></p:par></p:childTnLst></p:cTn></p:seq></p:childTnLst></p:cTn></p:par></p:tnLst></p:timing></p:sld>";
-            Func<string, string> Poster = Image => $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId3\" Target=\"../media/{Image}\"/></Relationships>";
-            Func<int, string, string, string> Entry = (Page, Image, Trigger) => $"{{\"PageIndex\":{Page},\"Filename\":\"{Folder}/media{Page + 1}.mp4\",\"ThumbnailPath\":\"{Folder}/{Image}\"," +
+            Func<string, string, string> Rels = (Media, Image) => $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId2\" Target=\"../media/{Media}\"/>" +
+                $"<Relationship Id=\"rId3\" Target=\"../media/{Image}\"/></Relationships>";
+            Func<int, string, string, string> Entry = (Page, Image, Trigger) => $"{{\"PageIndex\":{Page},\"Filename\":\"{Folder}/media{2 - Page}.mp4\",\"ThumbnailPath\":\"{Folder}/{Image}\"," +
                 $"\"Position\":\"1pt;2pt\",\"Width\":\"10pt\",\"Height\":\"5pt\",{Trigger}}}";
 
             ThisAddIn AddIn = Open(
                 "ppt/slides/slide1.xml", MediaSlide(Movie(4, Embedded) + Movie(5, "<a:videoFile r:link=\"rId1\"/>"), 4, "afterEffect"),
-                "ppt/slides/_rels/slide1.xml.rels", Poster("image1.png"),
-                "ppt/slides/slide2.xml", MediaSlide(Movie(6, Embedded), 6, "clickEffect"),
-                "ppt/slides/_rels/slide2.xml.rels", Poster("image2.png"),
+                "ppt/slides/_rels/slide1.xml.rels", Rels("media2.mp4", "image1.png"),
+                "ppt/slides/slide2.xml", MediaSlide(Movie(4, Embedded), 4, "clickEffect"),
+                "ppt/slides/_rels/slide2.xml.rels", Rels("media1.mp4", "image2.png"),
                 "ppt/media/media1.mp4", "movie", "ppt/media/image1.png", "poster", "ppt/media/media2.mp4", "movie", "ppt/media/image2.png", "poster");
 
             Assert.Equal($"[{Entry(0, "image1.png", "\"ActivationCondition\":\"PV\",\"DeactivationCondition\":\"PI\"")}," +

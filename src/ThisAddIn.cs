@@ -203,14 +203,14 @@ namespace DorsaNia
         /// </summary>
         public bool OnlyALVAVEXAddin()
         {
-            int nSharedList = 0;
+            int nAlvavexAddIns = 0;
 
             foreach (PowerPoint.AddIn ppAddIn in Application.AddIns)
             {
                 if(ppAddIn.Loaded == Office.MsoTriState.msoTrue &&
                    ppAddIn.Name.ToLower().StartsWith("alvavex"))
                 {
-                    nSharedList++;
+                    nAlvavexAddIns++;
                 }
             }
 
@@ -219,11 +219,11 @@ namespace DorsaNia
                 if(ppCOMAddin.Connect && 
                    ppCOMAddin.Description.ToLower().StartsWith("alvavex"))
                 {
-                    nSharedList++;
+                    nAlvavexAddIns++;
                 }
             }
 
-            return (nSharedList == 1);
+            return (nAlvavexAddIns == 1);
         }
 
 
@@ -412,17 +412,17 @@ namespace DorsaNia
             // open the file for videoName
             // get attribute for "p:link" -> ["r:embed"]
             // in slideN.xml.rels get the file name that corresopnds to ^
-            string slideRels = System.IO.Path.Combine(TempPath, "slide" + nSlide + ".xml");
-            string slideRelsExt = System.IO.Path.Combine(TempPath, "slide" + nSlide + ".xml.rels");
+            string slideXml = System.IO.Path.Combine(TempPath, "slide" + nSlide + ".xml");
+            string slideRels = System.IO.Path.Combine(TempPath, "slide" + nSlide + ".xml.rels");
 
             // read the XML document back in
-            string content = System.IO.File.ReadAllText(slideRels);
+            string content = System.IO.File.ReadAllText(slideXml);
             content = content.Replace("p:", "");
             content = content.Replace("r:", "");
-            System.IO.File.WriteAllText(slideRels, content);
+            System.IO.File.WriteAllText(slideXml, content);
 
             string embedRef = "";
-            XPathDocument doc = LoadXPathDocument(slideRels);
+            XPathDocument doc = LoadXPathDocument(slideXml);
             XPathNavigator nav = doc.CreateNavigator();
             nav.MoveToRoot();
 
@@ -437,19 +437,19 @@ namespace DorsaNia
             {
                 return "";
             }
-            XPathDocument relsDoc = LoadXPathDocument(slideRelsExt);
-            XPathNavigator nav2 = relsDoc.CreateNavigator();
-            nav2.MoveToRoot();
-            nav2.MoveToFirstChild();
-            nav2.MoveToFirstChild();
+            XPathDocument relsDoc = LoadXPathDocument(slideRels);
+            XPathNavigator relsNav = relsDoc.CreateNavigator();
+            relsNav.MoveToRoot();
+            relsNav.MoveToFirstChild();
+            relsNav.MoveToFirstChild();
 
             do
             {
-                if (nav2.HasAttributes && nav2.GetAttribute("Id", "").Equals(embedRef))
+                if (relsNav.HasAttributes && relsNav.GetAttribute("Id", "").Equals(embedRef))
                 {
-                    return Path.GetFileName(nav2.GetAttribute("Target", ""));
+                    return Path.GetFileName(relsNav.GetAttribute("Target", ""));
                 }
-            } while (nav2.MoveToNext());
+            } while (relsNav.MoveToNext());
             return "";
         }
 

@@ -144,10 +144,9 @@ namespace DorsaNia
 
         public string GetPDF(string TempPath, bool ExportFormFields)
         {
-            string pdfPath = "";
             System.IO.Directory.CreateDirectory(TempPath);
 
-            pdfPath = System.IO.Path.Combine(TempPath,
+            string pdfPath = System.IO.Path.Combine(TempPath,
                 System.IO.Path.GetFileNameWithoutExtension(Application.ActivePresentation.Name) + "_pdf.pdf");
 
             // Export the presentation to pdf.
@@ -393,7 +392,7 @@ namespace DorsaNia
 
         public string GetStartingPage()
         {
-            return ((Application.ActivePresentation.SlideShowSettings.StartingSlide - 1)).ToString();
+            return (Application.ActivePresentation.SlideShowSettings.StartingSlide - 1).ToString();
         }
 
         public string GetRichMedia(string TempPath)
@@ -550,10 +549,10 @@ namespace DorsaNia
                                 jsonObj.Add("ThumbnailPath", thumbPath);
 
                                 // get timing, position and size
-                                jsonObj.Add("Position", "" + shape.Left.ToString(CultureInfo.InvariantCulture) +
+                                jsonObj.Add("Position", shape.Left.ToString(CultureInfo.InvariantCulture) +
                                     "pt;" + shape.Top.ToString(CultureInfo.InvariantCulture) + "pt" );
-                                jsonObj.Add("Width", "" + shape.Width.ToString(CultureInfo.InvariantCulture) + "pt");
-                                jsonObj.Add("Height", "" + shape.Height.ToString(CultureInfo.InvariantCulture) + "pt");
+                                jsonObj.Add("Width", shape.Width.ToString(CultureInfo.InvariantCulture) + "pt");
+                                jsonObj.Add("Height", shape.Height.ToString(CultureInfo.InvariantCulture) + "pt");
 
                                 var effect = slide.TimeLine.MainSequence.FindFirstAnimationFor(shape);
                                 if (effect!=null)
